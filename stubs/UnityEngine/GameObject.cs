@@ -47,7 +47,7 @@ namespace UnityEngine
                 Engine.Send(component, methodName, value);
         }
 
-        static IEnumerable<GameObject> Active => all.Where(o => o.activeInHierarchy).ToList();
+        internal static IEnumerable<GameObject> Active => all.Where(o => o.activeInHierarchy).ToList();
 
         public static GameObject Find(string name) => Active.FirstOrDefault(o => o.name == name);
         public static GameObject FindWithTag(string tag) => Active.FirstOrDefault(o => o.tag == tag);
@@ -141,15 +141,13 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            Objects().ForEach(o => o.destroyed = true);
+            GameObject.all.ForEach(o => o.destroyed = true);
             GameObject.all.Clear();
             invokes.Clear();
             contacts.Clear();
         }
 
-        static List<GameObject> Objects() => GameObject.all.ToList();
-
-        static List<MonoBehaviour> Scripts() => Objects().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+        static List<MonoBehaviour> Scripts() => GameObject.Active.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
 
         /// <summary>One frame: Start where due, Update, due invokes, then gravity and contacts.</summary>
         public static void Frame(float seconds)
@@ -174,9 +172,9 @@ namespace UnityEngine
 
         static void Physics()
         {
-            List<Collider2D> colliders = Objects().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+            List<Collider2D> colliders = GameObject.Active.SelectMany(o => o.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
             var touching = new HashSet<(Collider2D, Collider2D)>();
-            foreach (Rigidbody2D body in Objects().Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Rigidbody2D>()).Where(b => b != null))
+            foreach (Rigidbody2D body in GameObject.Active.Select(o => o.GetComponent<Rigidbody2D>()).Where(b => b != null))
             {
                 body.fallSpeed = body.gravityScale > 0 ? body.fallSpeed + 9.81f * body.gravityScale * Time.deltaTime : 0;
                 body.transform.position -= new Vector3(0, body.fallSpeed * Time.deltaTime, 0);
