@@ -297,7 +297,7 @@ public class ButtonEvents : MonoBehaviour
 
 
             GameObject.FindGameObjectWithTag("Plane").GetComponent<PolygonCollider2D>().enabled = false;
-            GameObject.FindGameObjectWithTag("Plane").transform.localScale = new Vector3(GameObject.FindGameObjectWithTag("Plane").transform.localScale.x - GameObject.FindGameObjectWithTag("Plane").GetComponent<Plane>().planeSizeLevel * 0.02f, GameObject.FindGameObjectWithTag("Plane").transform.localScale.y - GameObject.FindGameObjectWithTag("Plane").GetComponent<Plane>().planeSizeLevel * 0.02f, GameObject.FindGameObjectWithTag("Plane").transform.localScale.z - GameObject.FindGameObjectWithTag("Plane").GetComponent<Plane>().planeSizeLevel * 0.02f);
+            GameObject.FindGameObjectWithTag("Plane").transform.localScale = new Vector3(GameObject.FindGameObjectWithTag("Plane").transform.localScale.x - 0.02f, GameObject.FindGameObjectWithTag("Plane").transform.localScale.y - 0.02f, GameObject.FindGameObjectWithTag("Plane").transform.localScale.z - 0.02f);
             GameObject.FindGameObjectWithTag("Plane").GetComponent<PolygonCollider2D>().enabled = true;
         }
         else

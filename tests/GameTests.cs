@@ -296,6 +296,7 @@ public class GameTests
             "fuelrate", "fuelrate", "fuelrate", "fuelrate", "fuelrate");
         Assert.Equal("100", Label("Coin Label"));
         Assert.False(Host.Get("Plane Movement").activeSelf || Host.Get("Header").activeSelf);
+        Assert.Equal(0.9f, Plane.transform.localScale.x, 3);
 
         Host.Launch(save);
         Assert.Equal(new[] { "5/5", "5/5", "5/5" }, new[] { "PS Level", "PM Level", "PFRR Level" }.Select(Label));
