@@ -159,6 +159,7 @@ public class AdmobManager : MonoBehaviour
     }
     private void Interstitial_OnAdClosed(object sender, EventArgs e)
     {
+        interstitial.Destroy();
         RequestInterstitial(); 
     }
 

@@ -75,6 +75,8 @@ namespace GoogleMobileAds.Api
             Console.WriteLine("[ads] interstitial shown");
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        public void Destroy() => loaded = false;
     }
 
     /// <summary>One object for the whole run; a shown video rewards, then closes.</summary>
