@@ -30,6 +30,12 @@ public class AdmobManager : MonoBehaviour
         RequestInterstitial();
     }
 
+    private void OnDestroy()
+    {
+        RewardBasedVideoAd.Instance.OnAdRewarded -= RewardBasedVideo_OnAdRewarded;
+        RewardBasedVideoAd.Instance.OnAdClosed -= RewardBasedVideo_OnAdClosed;
+    }
+
     private void NoclipStatus()
     {
         GameObject.FindGameObjectWithTag("Plane").GetComponent<Plane>().noclip = false;

@@ -248,6 +248,14 @@ public class GameTests
         Assert.True(Host.Get("Menu").activeSelf);
         Assert.Equal("105", Label("Coin Label"));
         Assert.Equal(0, Plane.transform.position.x);
+
+        // The crashed scene's ad handlers are gone: a video after a retry continues once, cleanly.
+        Play("start", "fly 4");
+        Play(crash);
+        Play("retry", "start", "fly 4");
+        Play(crash);
+        Assert.DoesNotContain("Exception", Play("ads"));
+        Assert.False(Host.Get("Admob").GetComponent<AdmobManager>().rewarded);
     }
 
     [Fact]

@@ -86,7 +86,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene { buildIndex = active };
 
-        /// <summary>Drops every object and builds the scene again.</summary>
+        /// <summary>Drops every object, after OnDestroy on the active ones, and builds the scene again.</summary>
         public static void LoadScene(int sceneBuildIndex)
         {
             Engine.Clear();

@@ -141,6 +141,7 @@ namespace UnityEngine
 
         internal static void Clear()
         {
+            Scripts().ForEach(script => Send(script, "OnDestroy"));
             GameObject.all.ForEach(o => o.destroyed = true);
             GameObject.all.Clear();
             invokes.Clear();
